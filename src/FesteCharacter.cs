@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Character.
+/// </summary>
+public class FesteCharacter : Character
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Character.
+/// </summary>
+public class MadlenCharacter : Character
+{
+	
+}

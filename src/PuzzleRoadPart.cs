@@ -33,7 +33,7 @@ public class PuzzleRoadPart : Tap
         puzzleRoad.SelectPuzzlePart(this);
     }
 
-    public override void OnTapped(object obj, EventArgs e)
+    public override void OnTapped(object obj, System.EventArgs e)
     {
         if(!IsSelect())
             if(puzzleRoad.SelectPuzzlePart(this))

@@ -28,7 +28,7 @@ public class Rub : Gameplay
         GetComponent<SimplePanGesture>().PanCompleted -= onPanCompleted;   
     }
     
-    public virtual void onPanStarted(object sender, EventArgs e)
+    public virtual void onPanStarted(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {
@@ -41,7 +41,7 @@ public class Rub : Gameplay
                 break;
         }
     }
-    public virtual void onPanned(object sender, EventArgs e)
+    public virtual void onPanned(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {
@@ -77,7 +77,7 @@ public class Rub : Gameplay
         float distToSeg = sin*Vector2.Distance(a, c);
         return distToSeg < Mathf.Sqrt(Mathf.Pow(size.x, 2) + Mathf.Pow(size.y, 2))/2;
     }
-    public virtual void onPanCompleted(object sender, EventArgs e)
+    public virtual void onPanCompleted(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {

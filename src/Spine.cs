@@ -27,7 +27,7 @@ public class Spine : Gameplay
         GetComponent<SimplePanGesture>().PanCompleted -= onPanCompleted;   
     }
     
-    public virtual void onPanStarted(object sender, EventArgs e)
+    public virtual void onPanStarted(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {
@@ -40,7 +40,7 @@ public class Spine : Gameplay
             break;
         }
     }
-    public virtual void onPanned(object sender, EventArgs e)
+    public virtual void onPanned(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {
@@ -69,7 +69,7 @@ public class Spine : Gameplay
             angle = -angle;
         return angle;
     }
-    public virtual void onPanCompleted(object sender, EventArgs e)
+    public virtual void onPanCompleted(object sender, System.EventArgs e)
     {
         switch(GameplayStatus)
         {

@@ -28,7 +28,7 @@ public class Swipe:Gameplay
 		GetComponent<SimplePanGesture>().PanCompleted -= onPanCompleted;
 	}
 
-	public virtual void onPanStarted(object sender, EventArgs e) {
+	public virtual void onPanStarted(object sender, System.EventArgs e) {
 		switch (GameplayStatus) {
 			case Gameplay.Status.NotStart:
 				break;
@@ -42,7 +42,7 @@ public class Swipe:Gameplay
 				break;
 		}
 	}
-	public virtual void onPanned(object sender, EventArgs e)
+	public virtual void onPanned(object sender, System.EventArgs e)
 	{
 		switch (GameplayStatus) {
 			case Gameplay.Status.NotStart:
@@ -67,7 +67,7 @@ public class Swipe:Gameplay
 				break;
 		}
 	}
-	public virtual void onPanCompleted(object sender, EventArgs e)
+	public virtual void onPanCompleted(object sender, System.EventArgs e)
 	{
 		switch (GameplayStatus) {
 			case Gameplay.Status.NotStart:

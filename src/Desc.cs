@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the act descriptions (CutsceneDesc).
+/// </summary>
+public class Desc : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Куда смотрит персонаж
+/// </summary>
+public enum Facing
+{
+	Left,
+	Right
+}

@@ -397,7 +397,7 @@ namespace UnityEngine
 			{
 				foreach (var field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (field.IsNotSerialized || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
+					if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
 					if (script && !field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) continue;
 					if (script && !Serializable(field.FieldType)) continue;
 					field.SetValue(target, CopyValue(field.GetValue(source), map));
@@ -413,7 +413,7 @@ namespace UnityEngine
 			{
 				foreach (var field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (field.IsNotSerialized || field.IsInitOnly || field.GetValue(script) != null) continue;
+					if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly || field.GetValue(script) != null) continue;
 					if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) continue;
 					var t = field.FieldType;
 					if (!Serializable(t) || typeof(Object).IsAssignableFrom(t)) continue;

@@ -58,7 +58,7 @@ public static class Encipherer
             {
                 using (CryptoStream cryptoStream = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read))
                 {
-                    byteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                    byteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
                     memStream.Close();
                     cryptoStream.Close();
                 }

@@ -117,7 +117,6 @@ public class PuzzlesGameplay : NecessaryGameplay
             for(int i = 0, n = children.Length; i<n; i++)
             {
                 Renderer child = children[i];
-                child.enabled = false;
                 child.material.color = new Color(child.material.color.r, child.material.color.g, child.material.color.b, Mathf.Lerp(0f, 1f, t));
             }
             t -= Time.deltaTime/time;

@@ -35,6 +35,7 @@ public class Spine : Gameplay
             break;
             case Status.InProcess:
             angleSumm = 0f;
+            SpineStarted();
             break;
             case Status.Complete:
             break;

@@ -41,17 +41,17 @@ public static class StandardAnimations
 	#region appearance and vanishing
 	public static void DoAppearance(GameObject go, float time, string callback, bool flag = false)
 	{
-		SpriteRenderer[] renderers = go.GetComponentsInChildren<SpriteRenderer>();
+		Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 		Run(go, time, k => SetAlpha(renderers, k), go, callback);
 	}
 	public static void DoVanishing(GameObject go, float time, string callback, bool flag = false)
 	{
-		SpriteRenderer[] renderers = go.GetComponentsInChildren<SpriteRenderer>();
+		Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 		Run(go, time, k => SetAlpha(renderers, 1f - k), go, callback);
 	}
 	public static void DoVanishing(GameObject go, float time, GameObject callbackObject, string callback)
 	{
-		SpriteRenderer[] renderers = go.GetComponentsInChildren<SpriteRenderer>();
+		Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
 		Run(go, time, k => SetAlpha(renderers, 1f - k), Receiver(callbackObject, go), callback);
 	}
 	public static void DoAppearanceUI(GameObject go, float time)
@@ -182,11 +182,15 @@ public static class StandardAnimations
 		return 1f > k ? from + (to - from) * k : to;
 	}
 
-	private static void SetAlpha(SpriteRenderer[] renderers, float alpha)
+	/// <summary>
+	/// Appearance and vanishing fade the materials, so the sprite colours the game sets (strokes,
+	/// highlights) keep their own alpha; PuzzleRoadPart.HighlightOff restores the material after.
+	/// </summary>
+	private static void SetAlpha(Renderer[] renderers, float alpha)
 	{
 		for (int i = 0, n = renderers.Length; i < n; i++)
 		{
-			renderers[i].color = renderers[i].color.GetColor(alpha);
+			renderers[i].material.color = renderers[i].material.color.GetColor(alpha);
 		}
 	}
 	private static void SetAlpha(Image[] images, Text[] texts, float alpha)

@@ -23,8 +23,9 @@ public abstract class EngineTest : IDisposable
 		foreach (var type in typeof(Game).Assembly.GetTypes())
 			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!field.IsLiteral && !field.IsInitOnly && !type.IsGenericTypeDefinition
-					&& (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || typeof(Delegate).IsAssignableFrom(field.FieldType)))
-					field.SetValue(null, null);
+					&& (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || typeof(Delegate).IsAssignableFrom(field.FieldType)
+						|| field.FieldType.IsEnum || field.FieldType == typeof(bool)))
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 		typeof(ClerkGame).GetField("Localization", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new Dictionary<int, string>());
 		typeof(ClerkGame).GetField("currentLanguage", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
 		Console.SetOut(log);

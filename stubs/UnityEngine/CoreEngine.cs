@@ -341,6 +341,8 @@ namespace UnityEngine
 			Action build = null;
 			if (name != null) levelsByName.TryGetValue(name, out build);
 			build?.Invoke();
+			// As in Unity, what the new level's Awake destroys is gone before any Start runs.
+			ProcessDestroys();
 		}
 	}
 

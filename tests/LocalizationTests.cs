@@ -1,4 +1,5 @@
 using System.Linq;
+using static System.Linq.Enumerable;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -31,7 +32,7 @@ public class LocalizationTests : EngineTest
 	[Fact]
 	public void TheEightLanguagesCycleAndEachHoldsEveryText()
 	{
-		var ids = Enumerable.Range(1001, 10).Concat(Enumerable.Range(1013, 12)).Concat(Enumerable.Range(1070, 11)).Concat(Enumerable.Range(5001, 4));
+		var ids = Range(1001, 10).Concat(Range(1013, 12)).Concat(Range(1070, 11)).Concat(Range(5001, 4));
 		Assert.Equal("en", ClerkGame.GetCurrentLanguage());
 		for (int i = 1; i <= 8; i++)
 		{

@@ -46,7 +46,7 @@ namespace UnityEngine
                 EngineHost.Schedule(clip.length, () =>
                 {
                     if (thisPlay == playCount && !loop) playing = false;
-                }, this);
+                });
             }
         }
 

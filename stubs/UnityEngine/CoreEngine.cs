@@ -27,7 +27,7 @@ namespace UnityEngine
 		static object pendingLevel;
 		static int frame;
 
-		class Timer { public float due; public Action action; public Object owner; }
+		class Timer { public float due; public Action action; }
 
 		public static int ScreenWidth { get; private set; } = 1024;
 		public static int ScreenHeight { get; private set; } = 768;
@@ -35,9 +35,9 @@ namespace UnityEngine
 		/// <summary>Name of the level loaded last by Application.LoadLevel.</summary>
 		public static string LoadedLevelName { get; private set; }
 		/// <summary>The file that keeps PlayerPrefs between runs.</summary>
-		public static string PlayerPrefsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs");
+		public static string PlayerPrefsPath { get; } = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs");
 		/// <summary>The folder Resources.Load reads.</summary>
-		public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string ResourcesPath { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		/// <summary>A fresh engine: every object gone, time 0, default screen and language, no levels, no saves.</summary>
 		public static void Reset()
@@ -138,9 +138,9 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static void Schedule(float delay, Action action, Object owner = null)
+		internal static void Schedule(float delay, Action action)
 		{
-			timers.Add(new Timer { due = Time.time + delay, action = action, owner = owner });
+			timers.Add(new Timer { due = Time.time + delay, action = action });
 		}
 
 		// Lifecycle: Awake once the object is first active in the hierarchy, OnEnable/OnDisable as the behaviour
@@ -579,7 +579,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset(byte[] bytes) { data = bytes; }
+		internal TextAsset(byte[] bytes) { data = bytes; }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 	}

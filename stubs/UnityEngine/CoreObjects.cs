@@ -265,13 +265,9 @@ namespace UnityEngine
 		{
 			if (routine != null) routine.done = true;
 		}
-		public void StopAllCoroutines()
-		{
-			EngineHost.StopCoroutines(this);
-		}
 		public void Invoke(string methodName, float time)
 		{
-			EngineHost.Schedule(time, () => { if (this) EngineHost.Call(this, methodName, null, false); }, this);
+			EngineHost.Schedule(time, () => { if (this) EngineHost.Call(this, methodName, null, false); });
 		}
 	}
 
@@ -296,7 +292,7 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parentT == null ? scale : Mul(parentT.lossyScale, scale); }
 		}
@@ -312,22 +308,17 @@ namespace UnityEngine
 			get { return Quaternion.Euler(0, 0, worldAngle); }
 			set { angle = value.eulerAngles.z - (parentT == null ? 0 : parentT.worldAngle); }
 		}
-		public Quaternion localRotation
-		{
-			get { return Quaternion.Euler(0, 0, angle); }
-			set { angle = value.eulerAngles.z; }
-		}
 		public Vector3 localEulerAngles
 		{
 			get { return new Vector3(0, 0, ((angle % 360) + 360) % 360); }
 			set { angle = value.z; }
 		}
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			return position + Quaternion.Euler(0, 0, worldAngle) * Mul(lossyScale, p);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var local = Quaternion.Euler(0, 0, -worldAngle) * (p - position);
 			var s = lossyScale;
@@ -353,9 +344,6 @@ namespace UnityEngine
 			position = worldPos;
 			EngineHost.RefreshTree(gameObject);
 		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		/// <summary>A direct child by name, or a "/"-separated path of children.</summary>
 		public Transform FindChild(string name)

@@ -182,9 +182,6 @@ namespace UnityEngine
             return degrees;
         }
 
-        /// <summary>The opposite rotation (for unit quaternions).</summary>
-        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(

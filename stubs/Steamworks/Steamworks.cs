@@ -4,8 +4,7 @@
 // Host side (not Steamworks API):
 //   SteamUserStats.StatsRequested          how many RequestCurrentStats calls the client answered.
 //   SteamUserStats.HostSetStat(name, v)    put a stat into the stand-in client's store.
-//   SteamUserStats.HostSetAchievement(id)  mark an achievement as unlocked in the store.
-//   SteamUserStats.Stats / Achievements    read the store.
+//   SteamUserStats.Stats                   read the store.
 // The client counts as initialised while a SteamManager component that has woken (Awake) and is not destroyed
 // exists. Static state is cleared by the internal ResetState methods (SteamManager, SteamUserStats,
 // CallbackRegistry), called from EngineHost.Reset.
@@ -60,16 +59,13 @@ namespace Steamworks
     public static class SteamUserStats
     {
         private static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
-        private static readonly HashSet<string> achievements = new HashSet<string>();
 
         // Host-side reads.
         public static int StatsRequested { get; private set; }
         public static IReadOnlyDictionary<string, int> Stats { get { return stats; } }
-        public static IReadOnlyCollection<string> Achievements { get { return achievements; } }
 
         // Host side: fill the client's store.
         public static void HostSetStat(string name, int value) { stats[name] = value; }
-        public static void HostSetAchievement(string id) { achievements.Add(id); }
 
         // The client answers at once with a UserStatsReceived_t to the registered callbacks.
         public static bool RequestCurrentStats()
@@ -84,14 +80,12 @@ namespace Steamworks
         {
             if (!SteamManager.Initialized) return false;
             stats.Clear();
-            if (bAchievementsToo) achievements.Clear();
             return true;
         }
 
         internal static void ResetState()
         {
             stats.Clear();
-            achievements.Clear();
             StatsRequested = 0;
         }
     }

@@ -27,22 +27,18 @@ namespace UnityEngine
     {
         private static GUISkin currentSkin;
 
-        /// <summary>Host side: the text given to the last Label call, or null.</summary>
-        internal static string lastLabel;
-
         public static GUISkin skin
         {
             get { return currentSkin ?? (currentSkin = new GUISkin()); }
         }
 
-        /// <summary>Nothing is drawn; the text is only remembered in lastLabel.</summary>
-        public static void Label(Rect position, string text) { lastLabel = text; }
+        /// <summary>Nothing is drawn.</summary>
+        public static void Label(Rect position, string text) { }
 
-        /// <summary>Host side: a fresh skin and no label drawn.</summary>
+        /// <summary>Host side: a fresh skin.</summary>
         internal static void ResetState()
         {
             currentSkin = null;
-            lastLabel = null;
         }
     }
 }

@@ -189,21 +189,9 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { EngineHost.Send(this, methodName, null, false); }
 		public void SendMessage(string methodName, object value) { EngineHost.Send(this, methodName, value, true); }
 
-		/// <summary>First active game object with that name (a "/"-separated path from a root also works).</summary>
+		/// <summary>First active game object with that name.</summary>
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
-			{
-				var parts = name.Trim('/').Split('/');
-				foreach (var go in EngineHost.objects.ToArray())
-				{
-					if (go.IsDead || go.transform.parent != null || go.name != parts[0]) continue;
-					var t = go.transform.FindChild(string.Join("/", parts.Skip(1)));
-					if (parts.Length == 1) t = go.transform;
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
 			foreach (var go in EngineHost.objects.ToArray())
 				if (!go.IsDead && go.name == name && go.activeInHierarchy) return go;
 			return null;

@@ -215,14 +215,13 @@ namespace UnityEngine
 		internal static object Call(MonoBehaviour mb, string name, object value, bool hasValue)
 		{
 			var method = FindMethod(mb.GetType(), name, value, hasValue);
-			if (method == null) return null;
-			return Invoke(mb, method, method.GetParameters().Length == 1 ? new[] { value } : null);
+			return method == null ? null : Invoke(mb, method, value);
 		}
-		static object Invoke(MonoBehaviour mb, MethodInfo method, object[] args)
+		static object Invoke(MonoBehaviour mb, MethodInfo method, object value)
 		{
 			try
 			{
-				return method.Invoke(mb, args);
+				return method.Invoke(mb, method.GetParameters().Length == 1 ? new[] { value } : null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -242,7 +241,7 @@ namespace UnityEngine
 					var method = FindMethod(mb.GetType(), name, value, hasValue);
 					if (method == null) continue;
 					received = true;
-					Invoke(mb, method, method.GetParameters().Length == 1 ? new[] { value } : null);
+					Invoke(mb, method, value);
 				}
 			}
 			if (!received) Debug.LogError("SendMessage " + name + " has no receiver!");

@@ -141,8 +141,8 @@ public class BossFight1: MonoBehaviour, IAct
 		}
 		if (MadlenAction) {
 			if (!FesteShield) {
-				// Integer Random.Range excludes the max, so the throw deals 1 or 2.
-				ChangeHealth = -Mathf.RoundToInt(Random.Range(1, 3));
+				// Integer Random.Range excludes the max, so the throw deals 1 to 3.
+				ChangeHealth = -Mathf.RoundToInt(Random.Range(1, 4));
 				bossFightUI.ChangeFighterStatus(ChangeHealth.ToString(), string.Empty);
 				FesteHealth += ChangeHealth;
 				playerFeste.Play(festeTakeRage);

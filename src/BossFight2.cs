@@ -178,9 +178,9 @@ public class BossFight2 : MonoBehaviour, IAct
             Debug.Log("Лень устраивает истерику (1-5 урон)"); 
             playerLazy.Play(lazyPanic, false);
             LazyHyseriaCooldown = 3;
-            // Random.Range(int, int) excludes the upper bound, so the base is 1 to 4. With
-            // LazyEnlarge 2, damage is 3 to 6.
-            ChangeHealth =  -Mathf.RoundToInt(UnityEngine.Random.Range (1, 5)) - LazyEnlarge;
+            // Random.Range(int, int) excludes the upper bound, so the base is 1 to 5. With
+            // LazyEnlarge 2, damage is 3 to 7.
+            ChangeHealth =  -Mathf.RoundToInt(UnityEngine.Random.Range (1, 6)) - LazyEnlarge;
             FesteHealth += ChangeHealth;
             bossFightUI.ChangeFighterStatus((0 <= ChangeHealth ? "+" : "-") + Mathf.Abs(ChangeHealth), string.Empty);
         }

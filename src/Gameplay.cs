@@ -52,6 +52,11 @@ public class Gameplay : MonoBehaviour, IAct
 		isFastForward = fastForward;
 		GameplayStatus = Status.InProcess;
 		onPlay();
+		// Fast forward passes every gameplay, also those without a fast-forward path of their own.
+		if (isFastForward && Status.InProcess == GameplayStatus)
+		{
+			Complete();
+		}
 	}
 	public void Play()
 	{

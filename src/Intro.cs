@@ -33,11 +33,10 @@ public class Intro : MonoBehaviour {
 
         GetComponent<SpriteRenderer>().sprite = Intro_Img[page_counter];
 
-        // Only "en" and "ru" set the text. Any other language leaves Intro_Text null, and Update
-        // then throws.
+        // Russian reads its own text; every other language reads the English one.
         switch (ClerkGame.GetCurrentLanguage())
         {
-            case "en": Intro_Text = Intro_Text_En; break;
+            default: Intro_Text = Intro_Text_En; break;
             case "ru": Intro_Text = Intro_Text_Ru; break;
         }
 

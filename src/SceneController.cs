@@ -2,13 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the scene's acts one after another from Start. Acts before the one the SceneManager
-/// resumes at are played with fast forward.
+/// resumes at are played with fast forward; that act is taken once, at Start.
 /// </summary>
 public class SceneController : MonoBehaviour
 {
 	public Object[] acts;                    // акты сцены по порядку
 	private IAct[] actsObj;
 	private int actCurrent;
+	private int fastForwardToAct = -1;
 
 	void Awake()
 	{
@@ -17,6 +18,12 @@ public class SceneController : MonoBehaviour
 
 	void Start()
 	{
+		if (null != SceneManager.instance)
+		{
+			fastForwardToAct = SceneManager.instance.fastForwardToAct;
+			SceneManager.instance.fastForwardToAct = -1;
+			SceneManager.instance.HideLoadingScreen();
+		}
 		PlayAct(0);
 	}
 
@@ -25,8 +32,9 @@ public class SceneController : MonoBehaviour
 		actCurrent = index;
 		if (actCurrent < actsObj.Length)
 		{
-			bool fastForward = null != SceneManager.instance && actCurrent < SceneManager.instance.fastForwardToAct;
+			bool fastForward = actCurrent < fastForwardToAct;
 			Game.SetCurrentAct(actCurrent);
+			actsObj[actCurrent].ResetState();
 			actsObj[actCurrent].Play(name, "ActComplete", fastForward);
 		}
 	}

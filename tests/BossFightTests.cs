@@ -128,14 +128,14 @@ public class BossFightTests : BossFightScene
 		Assert.Equal("Walk away\nblocks the next attack", ui.Button1Text.text);
 		Assert.Equal("Throw a tantrum\nturns left: 1", ui.Button3Text.text);
 		Assert.False(Usable(ui.Button3));
-		EngineHost.FixRandom(2);
+		EngineHost.FixRandom(3);
 		Press(2);
 		Assert.Equal("18/20", ui.Fighter2HealthText.text);
 		Assert.Equal("-2", ui.Fighter2Status.text);
 		Assert.False(ui.Button1.activeSelf);
 		Boss();
-		Assert.Equal("8/10", ui.Fighter1HealthText.text);
-		Assert.Equal("-2", ui.Fighter1Status.text);
+		Assert.Equal("7/10", ui.Fighter1HealthText.text);
+		Assert.Equal("-3", ui.Fighter1Status.text);
 		Assert.False(ui.Button1.activeSelf);
 		EngineHost.Run(1.1f);
 		Assert.True(ui.Button4.activeSelf);
@@ -168,6 +168,10 @@ public class BossFightTests : BossFightScene
 		Assert.True(ui.Button1.activeSelf);
 		Assert.Equal("Sit down\nturns left: 1", ui.Button1Text.text);
 		Assert.Equal("Run\n1 damage, heals 1", ui.Button2Text.text);
+		EngineHost.FixRandom(5);
+		Press(2);
+		Boss();
+		Assert.Equal("-5", ui.Fighter1Status.text);
 		Assert.DoesNotContain("Exception:", Log);
 	}
 

@@ -345,7 +345,7 @@ public class GameplayTests : EngineTest
 	[Fact]
 	public void ASceneResumesAtItsSavedActByFastForward()
 	{
-		new GameObject("SceneManager").AddComponent<SceneManager>().fastForwardToAct = 2;
+		new GameObject("SceneManager").AddComponent<SceneManager>().fastForwardToAct = 3;
 		var bell = Obj("Bell").AddComponent<Tap>();
 		bell.completeSound = Clip("ding");
 		var cart = Obj("Cart").AddComponent<Mover>();
@@ -353,14 +353,20 @@ public class GameplayTests : EngineTest
 		var door = Obj("Door").AddComponent<Tap>();
 		var both = Obj("Both").AddComponent<NecessaryGameplay>();
 		both.actions = new Gameplay[] { cart, door };
+		var glass = Obj("Glass").AddComponent<Rub>();
 		var last = Obj("Last").AddComponent<Tap>();
-		On(bell, cart, cart.target, door, both, last);
-		Scene(bell, both, last);
+		On(bell, cart, cart.target, door, both, glass, last);
+		// Tapped before its turn: the act still counts its own taps once it plays.
+		last.GetComponent<TapGesture>().Tap();
+		Scene(bell, both, glass, last);
 		Assert.Equal(Gameplay.Status.Complete, both.GameplayStatus);
+		Assert.Equal(Gameplay.Status.Complete, glass.GameplayStatus);
 		At(10, 0, cart);
 		Assert.Equal(Gameplay.Status.InProcess, last.GameplayStatus);
-		Assert.Equal(2, Game.GetCurrentAct());
+		Assert.Equal(3, Game.GetCurrentAct());
 		Assert.Equal(0, Shots());
+		last.GetComponent<TapGesture>().Tap();
+		Assert.Equal(Gameplay.Status.Complete, last.GameplayStatus);
 		Assert.DoesNotContain("Exception:", Log);
 	}
 

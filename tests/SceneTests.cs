@@ -1,6 +1,8 @@
 using System.Linq;
 using GooglePlayGames;
 using Steamworks;
+using TouchScript.Gestures;
+using TouchScript.Gestures.Simple;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -25,10 +27,26 @@ public class SceneLoadingTests : EngineTest
 	static GameObject Curtain() { return GameObject.Find("Curtain Loading"); }
 	static string Level { get { return EngineHost.LoadedLevelName; } }
 
+	// A level whose scene plays a Tap act, then a pan-driven Rub.
+	static void Hall()
+	{
+		S.Cam();
+		var bell = Inactive("Bell");
+		bell.AddComponent<TapGesture>();
+		var glass = Inactive("Glass");
+		glass.AddComponent<SimplePanGesture>();
+		glass.AddComponent<BoxCollider2D>();
+		var scene = Inactive("SceneController");
+		scene.AddComponent<SceneController>().acts = new Object[] { bell.AddComponent<Tap>(), glass.AddComponent<Rub>() };
+		bell.SetActive(true);
+		glass.SetActive(true);
+		scene.SetActive(true);
+	}
+
 	static SceneManager Boot()
 	{
 		EngineHost.RegisterLevel("empty", 0, () => new GameObject("SM").AddComponent<SceneManager>());
-		EngineHost.RegisterLevel("Scene3", 3, () => S.Cam());
+		EngineHost.RegisterLevel("Scene3", 3, Hall);
 		EngineHost.RegisterLevel("Menu", 5, () => S.Cam());
 		var assets = Inactive("Assets");
 		Object.DontDestroyOnLoad(assets);
@@ -48,7 +66,7 @@ public class SceneLoadingTests : EngineTest
 	{
 		var sm = Boot();
 		Frames(1);
-		sm.LoadScene(2, 4);
+		sm.LoadScene(2, 1);
 		var shot = Curtain().GetComponentInChildren<Image>();
 		Assert.NotNull(shot.sprite);
 		Frames(1);
@@ -56,8 +74,16 @@ public class SceneLoadingTests : EngineTest
 		Frames(1);
 		Assert.Equal("Scene3", Level);
 		Assert.Same(sm, Object.FindObjectsOfType<SceneManager>().Single());
-		Assert.Equal(4, SceneManager.instance.fastForwardToAct);
+		Assert.Equal(1, shot.color.a);
+		Frames(30);
 		Assert.True(shot);
+		Assert.All(Curtain().GetComponentsInChildren<Image>(), i => Assert.Equal(0, i.color.a));
+		Assert.Equal(Gameplay.Status.Complete, Object.FindObjectOfType<Tap>().GameplayStatus);
+		Assert.Equal(Gameplay.Status.InProcess, Object.FindObjectOfType<Rub>().GameplayStatus);
+		// A later level loaded without an act starts at its first act.
+		S.Add<LoadScene>("Load").SceneName = "Scene3";
+		Frames(3);
+		Assert.Equal(Gameplay.Status.InProcess, Object.FindObjectOfType<Tap>().GameplayStatus);
 		Assert.Equal(2, Log.Split("Try to authenticate").Length);
 		Assert.DoesNotContain("Exception:", Log);
 	}
@@ -198,6 +224,8 @@ public class IntroTests : EngineTest
 	[Fact]
 	public void PagesFadeTypeAndEndInTheNextScene()
 	{
+		// A French device reads the English texts, as every language but Russian does.
+		EngineHost.SystemLanguage = SystemLanguage.French;
 		S.Cam();
 		var sr = S.Add<SpriteRenderer>("Intro");
 		var intro = sr.gameObject.AddComponent<Intro>();

@@ -301,11 +301,23 @@ namespace UnityEngine
 				else obj.isDestroyed = true;
 			}
 		}
+		// As in Unity, the object is disabled whole, then its behaviours get OnDestroy, and only then are its
+		// components gone: each OnDisable and OnDestroy still finds every component of the object.
 		static void DestroyNow(GameObject go)
 		{
 			if (go.isDestroyed) return;
-			foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-			foreach (var c in go.components.ToArray()) DestroyComponent(c);
+			var behaviours = new List<MonoBehaviour>();
+			Collect(go.transform, behaviours);
+			foreach (var mb in behaviours)
+				if (mb.live) { mb.live = false; StopCoroutines(mb); Call(mb, "OnDisable", null, false); }
+			foreach (var mb in behaviours)
+				if (mb.awoken && !mb.isDestroyed) Call(mb, "OnDestroy", null, false);
+			Remove(go);
+		}
+		static void Remove(GameObject go)
+		{
+			foreach (var child in go.transform.children.ToArray()) Remove(child.gameObject);
+			foreach (var c in go.components) c.isDestroyed = true;
 			var parent = go.transform.parentT;
 			if (parent != null) parent.children.Remove(go.transform);
 			go.isDestroyed = true;

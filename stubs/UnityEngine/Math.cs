@@ -280,10 +280,16 @@ namespace UnityEngine
         private static readonly Queue<int> fixedDraws = new Queue<int>();
 
         /// <summary>A whole number from min (included) to max (excluded); min when max is not above min.
-        /// Values queued with Fix are returned first, as given.</summary>
+        /// Values queued with Fix are returned first, as given; one that no draw could give is refused.</summary>
         public static int Range(int min, int max)
         {
-            if (fixedDraws.Count > 0) return fixedDraws.Dequeue();
+            if (fixedDraws.Count > 0)
+            {
+                int draw = fixedDraws.Dequeue();
+                if (draw < min || draw >= Math.Max(max, min + 1))
+                    throw new ArgumentOutOfRangeException(nameof(max), "fixed draw " + draw + " is outside [" + min + ", " + max + ")");
+                return draw;
+            }
             if (min >= max) return min;
             return source.Next(min, max);
         }

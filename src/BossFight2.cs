@@ -117,6 +117,7 @@ public class BossFight2 : MonoBehaviour, IAct
         LazyHyseriaCooldown = 2;
         LazyEnlargeCooldown = 6;
         LazyEnlarge = 0;
+        LazyShield = false;
         // The negative x keeps the boss sprite mirrored; growth later adds -0.1 to x so the
         // mirroring holds.
         ObjLazy.transform.localScale = new Vector3(-1.7f, 1.7f, 1.7f);

@@ -80,8 +80,7 @@ public class Bubble : MonoBehaviour
 		if (!isActiveAndEnabled)
 			setEnabled(true);
 
-		// Cleared here and set again after the click delay, so taps during the pop animation are
-		// ignored.
+		// A new line takes taps at once; OnClick clears the flag for the pop animation.
 		StandardAnimations.DoChangeAlpha(bubbleHighlight, highlightPrintTime, highlightPrintIntensity / 3, 0, null, false);
 		isClicable = true;
 	}
@@ -163,6 +162,7 @@ public class Bubble : MonoBehaviour
 		GetComponent<Image>().enabled = false;
 		var animationMB = prefubAnimation.GetComponentInChildren<GAF.Core.GAFMovieClip>();
 		animationMB.gotoAndPlay(0);
+		animationMB.on_stop_play -= AnimationEnd;
 		animationMB.on_stop_play += AnimationEnd;
 		StartCoroutine(AnimationEnd());
 	}

@@ -12,6 +12,7 @@ public class Conductor : MonoBehaviour
     private AudioSource source;
     private AudioSource sourceOther;
     private Dictionary<string, AudioClip> tracksDict = new Dictionary<string, AudioClip>();
+    private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
 
     public float fadeTime = 1;
     public float volumeMax = 0.25f;
@@ -51,12 +52,12 @@ public class Conductor : MonoBehaviour
                 AudioSource buf = source;
                 source = sourceOther;
                 sourceOther = buf;
-                StartCoroutine(Vanishing(sourceOther));
+                Fade(sourceOther, Vanishing(sourceOther));
             }
         }
         // Throws KeyNotFoundException for an unknown track name.
         source.clip = tracksDict[args.String];
-        StartCoroutine(Appearance(source));
+        Fade(source, Appearance(source));
     }
 
     public void Stop(EventArgs args)
@@ -67,7 +68,7 @@ public class Conductor : MonoBehaviour
         }
         else
         {
-            StartCoroutine(Vanishing(source));
+            Fade(source, Vanishing(source));
         }
     }
 
@@ -82,6 +83,19 @@ public class Conductor : MonoBehaviour
             // Clamped so it never exceeds volumeMax, which already includes the user's volume.
             if (source != null) source.volume = Mathf.Min(value, volumeMax);
         }
+    }
+
+    /// <summary>
+    /// A new fade on a source stops the one still running there, so the two never fight.
+    /// </summary>
+    void Fade(AudioSource audioSource, IEnumerator fade)
+    {
+        Coroutine running;
+        if (fades.TryGetValue(audioSource, out running))
+        {
+            StopCoroutine(running);
+        }
+        fades[audioSource] = StartCoroutine(fade);
     }
 
     IEnumerator Appearance(AudioSource audioSource)
@@ -104,8 +118,7 @@ public class Conductor : MonoBehaviour
     IEnumerator Vanishing(AudioSource audioSource)
     {
         float t = 1;
-        // Same curve as the fade-in, run backwards. A fade-in that is still running on this source
-        // can fight it.
+        // Same curve as the fade-in, run backwards.
         while (0 < t)
         {
             audioSource.volume = Mathf.Lerp(0, volumeMax, t);

@@ -25,6 +25,8 @@ public class CutscenePlayerLocal : MonoBehaviour {
     this.isFastForward = fastForward;
     this.cutscene = cutscene;
     this.stageIndex = 0;
+    this.iteration = CutsceneDesc.StageIteration.DontWait;
+    this.waitForTags.Clear();
     this.pauseButton = GameObject.Find("Pause Button").GetComponent<PauseButton>();
     if (this.isGlobal) {
       this.pauseButton.SetEnabledGameplay(false);
@@ -119,8 +121,9 @@ public class CutscenePlayerLocal : MonoBehaviour {
         var go = GameObject.Find(stage.Tag);
         if (null == go) {
           Debug.LogError(string.Format("Object '{0}' not found", stage.Tag));
+        } else {
+          go.SendMessage(stage.Act, new EventArgs(stage, isFastForward));
         }
-        go.SendMessage(stage.Act, new EventArgs(stage, isFastForward));
       }
       else {
         if (CutsceneDesc.StageIteration.WaitForAct == stage.Iteration) {

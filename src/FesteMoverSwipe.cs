@@ -28,11 +28,12 @@ public class FesteMoverSwipe : Swipe
 #region Gameplay
 	public override void onPlay()
 	{
-		// On fast-forward the object is snapped onto the target and one unit step is fed in, which
-		// lands inside the accuracy radius and completes the gameplay at once.
+		// On fast-forward the object is snapped onto the target and a swipe started there, so the
+		// one unit step fed in keeps it on the target and completes the gameplay at once.
 		if (isFastForward)
 		{
 			feste.transform.position = target.transform.position;
+			SwipeStarted();
 			Vector2 delta = Vector2.one;
 			SwipeInProcess(delta);
 		}

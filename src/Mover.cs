@@ -110,9 +110,9 @@ public class Mover : Swipe
 		float distanceFromStart = Vector2.Distance(movingObject.transform.position, movingObjectStartPosition);
 		float targetDistance = Vector2.Distance(movingObjectStartPosition, target.transform.position);
 
-		// Snaps when near the target or overshot: the sum of both distances exceeding 1.1 times
-		// the path means it went past.
-		if (distanceToTarget < accuracy.magnitude || 1.1f * targetDistance < distanceToTarget + distanceFromStart)
+		// Snaps when near the target or overshot: nearer the target than the start, the sum of both
+		// distances exceeding 1.1 times the path means it went past.
+		if (distanceToTarget < accuracy.magnitude || (distanceToTarget < distanceFromStart && 1.1f * targetDistance < distanceToTarget + distanceFromStart))
 		{
 			movingObject.transform.position = target.transform.position;
 			Complete();

@@ -131,7 +131,7 @@ public class PuzzleRoad : Gameplay
             countShowWrong = 0;
             for(int i = 0; i<indexCurrent; i++)
                 selectedParts[i].ShowWrong();
-            indexCurrent = 0;
+            indexCurrent = int.MaxValue;
         }
     }
     public bool SelectPuzzlePart(PuzzleRoadPart part)

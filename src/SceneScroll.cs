@@ -12,6 +12,7 @@ public class SceneScroll : MonoBehaviour
     {
         if (isEnabled)
         {
+            GetComponent<SimplePanGesture>().Panned -= pannedHandler;
             GetComponent<SimplePanGesture>().Panned += pannedHandler;
             // Scroll limits are computed once, on enable, from the camera collider and this
             // background collider. Both objects are looked up by name and must exist.
@@ -36,7 +37,7 @@ public class SceneScroll : MonoBehaviour
         if (isEnabled)
         {
             // If isEnabled changed since OnEnable, this check no longer matches the subscription
-            // made there.
+            // made there; OnEnable drops a subscription left over before it subscribes again.
             GetComponent<SimplePanGesture>().Panned -= pannedHandler;
         }
     }

@@ -108,8 +108,12 @@ public class CutsceneTests : CutsceneLevel
 	[Fact]
 	public void FastForwardRunsEveryStageInTheCallSilently()
 	{
-		Desc("Intro", S("Feste", "Say", It.WaitForTap, text: 5001, sound: "voice"), S("Feste", "Go", It.WaitForAct, x: 3),
-			S("Sound", "Play", It.WaitForSec, s: "voice", duration: 5)).Play("Director", "Done", true);
+		Desc("Wait", S("Feste", "Place", It.WaitForSec, x: 1, duration: 5)).Play("", "", false);
+		Frames(1);
+		var skip = System.Threading.Tasks.Task.Run(() => Desc("Intro", S("Feste", "Say", It.WaitForTap, text: 5001, sound: "voice"),
+			S("Ghost", "Say"), S("Feste", "Go", It.WaitForAct, x: 3), S("Sound", "Play", It.WaitForSec, s: "voice", duration: 5)).Play("Director", "Done", true));
+		Assert.True(skip.Wait(5000));
+		Assert.Contains("Error: Object 'Ghost' not found", Log);
 		Assert.Equal(new Vector3(3, 0, 0), feste.transform.position);
 		Assert.Equal(1, caller.done);
 		Assert.False(bubble.isActiveAndEnabled);

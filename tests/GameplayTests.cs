@@ -137,9 +137,10 @@ public class GameplayTests : EngineTest
 		var mover = Obj("Cart").AddComponent<Mover>();
 		mover.target = Obj("Place", 10, 0);
 		mover.movingSound = Clip("roll");
+		mover.onlyForward = false;
 		On(mover, mover.target);
 		Scene(mover);
-		var pan = Pan(mover, 0, 0, 2, 3, 5, -1);
+		var pan = Pan(mover, 0, 0, -1, 0, 2, 3, 5, -1);
 		At(5, 0, mover);
 		Assert.NotNull(GameObject.Find("roll"));
 		pan.MoveTo(new Vector3(8.7f, 0, 0));
@@ -207,6 +208,7 @@ public class GameplayTests : EngineTest
 		var walk = Obj("Walk").AddComponent<FesteMoverSwipe>();
 		walk.feste = feste;
 		walk.target = Obj("Door", 6, 0);
+		walk.target.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
 		walk.animationActive = "Walk";
 		walk.animationIdle = "Idle";
 		walk.movingSound = Clip("steps");
@@ -219,12 +221,15 @@ public class GameplayTests : EngineTest
 		At(3, 0, feste.transform);
 		Assert.Equal("Walk", animator.PlayedState);
 		Assert.NotNull(GameObject.Find("steps"));
-		pan.MoveTo(new Vector3(5, 0, 0));
+		pan.MoveTo(new Vector3(4.5f, 0, 0));
 		Assert.Equal(Gameplay.Status.Complete, walk.GameplayStatus);
 		Assert.False(walk.target.activeSelf);
 		Assert.Equal("Idle", animator.PlayedState);
 		Frames(1);
 		Assert.Null(GameObject.Find("steps"));
+		walk.ResetState();
+		walk.Play(null, null, true);
+		At(6, 0, feste.transform);
 	}
 
 	[Fact]

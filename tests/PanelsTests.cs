@@ -146,8 +146,15 @@ public class PanelsTests : EngineTest
 		EngineHost.Run(0.5f);
 		conductor.Volume = 1;
 		Assert.Equal(0.25f, conductor.Volume);
+		conductor.Play(A("b"));
+		EngineHost.Run(0.3f);
+		conductor.Play(A("a"));
+		EngineHost.Run(1.5f);
+		var playing = Assert.Single(Sources("Conductor"), s => s.isPlaying);
+		Assert.Equal("a", playing.clip.name);
+		Assert.Equal(0.25f, playing.volume);
 		conductor.Stop(A(ff: true));
-		Assert.False(Sources("Conductor")[0].isPlaying);
+		Assert.False(playing.isPlaying);
 	}
 
 	[Fact]

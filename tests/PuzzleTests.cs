@@ -265,6 +265,7 @@ public class PuzzleTests : EngineTest
 		Frames(40);
 		Assert.Equal(1, Played("fail"));
 		Assert.False(road.parts[0].IsSelect());
+		TapParts(road, 2);
 		Frames(60);
 		Assert.True(new Vector3(1, 0, 0) == road.parts[1].transform.localPosition);
 		Assert.True(new Vector3(0, 0, 0) == road.parts[0].transform.localPosition);

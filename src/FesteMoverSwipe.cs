@@ -34,8 +34,7 @@ public class FesteMoverSwipe : Swipe
 		{
 			feste.transform.position = target.transform.position;
 			SwipeStarted();
-			Vector2 delta = Vector2.one;
-			SwipeInProcess(delta);
+			SwipeInProcess(Vector2.one);
 		}
 		else
 		{

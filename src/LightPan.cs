@@ -38,8 +38,7 @@ public class LightPan : MonoBehaviour {
         Vector3 point = gesture.WorldTransformCenter;
         Vector3 prevPoint = gesture.PreviousWorldTransformCenter;
         // Moves by the same world delta as the finger, so the grab offset stays constant.
-        Vector3 newDist = transform.position + point - prevPoint;
-        transform.position = newDist;
+        transform.position = transform.position + point - prevPoint;
     }
 
     void onPanCompleted(object sender, System.EventArgs e)

@@ -49,9 +49,7 @@ public class PuzzlesGameplay : NecessaryGameplay
     }
     public override bool onNecessaryActComplete(bool thatsAll)
     {
-        bool variable = base.onNecessaryActComplete(thatsAll);
-        
-        if(variable)
+        if(base.onNecessaryActComplete(thatsAll))
         {
             Sound.Instance.Play(audioCompleteAllPieces, 1f);
 

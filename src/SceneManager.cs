@@ -30,14 +30,12 @@ public class SceneManager : MonoBehaviour {
 	/// <param name="index">scene index in EditorBuildSettings.scenes</param>
 	/// <param name="act">act index</param>
 	public void LoadScene(int index, int act = -1) {
-		var act2 = act;
 		// The index is shifted by one before loading, so callers pass an index one lower than the
 		// build index actually loaded.
-		StartCoroutine(LoadSceneCoroutine(index + 1, null, act2));
+		StartCoroutine(LoadSceneCoroutine(index + 1, null, act));
 	}
 	public void LoadScene(string sceneName, int act = -1) {
-		var sceneName2 = sceneName;
-		StartCoroutine(LoadSceneCoroutine(-1, sceneName2, act));
+		StartCoroutine(LoadSceneCoroutine(-1, sceneName, act));
 	}
 
 	/// <summary>

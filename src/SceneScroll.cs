@@ -60,8 +60,7 @@ public class SceneScroll : MonoBehaviour
             var gesture = sender as SimplePanGesture;
             Vector3 point = gesture.WorldTransformCenter;
             Vector3 prevPoint = gesture.PreviousWorldTransformCenter;
-            Vector3 newDist = gameScene.transform.position + point - prevPoint;
-            backgroudPan(newDist);
+            backgroudPan(gameScene.transform.position + point - prevPoint);
         }
     }
 

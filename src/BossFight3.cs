@@ -207,7 +207,7 @@ public class BossFight3 : MonoBehaviour, IAct
         {
             // Takes 80% of Madlen's current health, e.g. 25 gives -20, so it never kills her
             // alone.
-            ChangeHealth = -Mathf.RoundToInt((float)MadlenHealth * 0.8f);
+            ChangeHealth = -Mathf.RoundToInt(MadlenHealth * 0.8f);
             bossFightUI.ChangeFighterStatus(ChangeHealth.ToString(), "");
             MadlenHealth += ChangeHealth;
 
@@ -225,7 +225,7 @@ public class BossFight3 : MonoBehaviour, IAct
         {
             // Heals 40% of LynRyne's maximum, e.g. 20 gives 8, capped at the maximum; shield
             // blocks Madlen's next hit.
-            ChangeHealth = Mathf.RoundToInt((float)LynRyneHealthMax * 0.4f);
+            ChangeHealth = Mathf.RoundToInt(LynRyneHealthMax * 0.4f);
             bossFightUI.ChangeFighterStatus("", ChangeHealth.ToString());
             LynRyneHealth += ChangeHealth;
             if (LynRyneHealth > LynRyneHealthMax)

@@ -75,7 +75,7 @@ public class BossFightUI : MonoBehaviour
     /// </summary>
     public void Fighter1SetMaxHealth(int maxHealth)
     {
-        Fighter1Health.maxValue = (float)maxHealth;
+        Fighter1Health.maxValue = maxHealth;
         UpdateHealthBar();
     }
     public void Fighter1SetHealth(int health)
@@ -86,7 +86,7 @@ public class BossFightUI : MonoBehaviour
 
     public void Fighter2SetMaxHealth(int maxHealth)
     {
-        Fighter2Health.maxValue = (float)maxHealth;
+        Fighter2Health.maxValue = maxHealth;
         UpdateHealthBar();
     }
     public void Fighter2SetHealth(int health)

@@ -59,7 +59,7 @@ public class Choreographer : MonoBehaviour
                     figureCurrent.SetActive(true);
                 }
 
-                time = (float)(figureMovieClip.currentSequence.endFrame - frame) / (float)figureMovieClip.settings.targetFPS;
+                time = (float)(figureMovieClip.currentSequence.endFrame - frame) / figureMovieClip.settings.targetFPS;
             }
             else
             {

@@ -50,7 +50,7 @@ public class MovingBack : MonoBehaviour
 
 		for (int i = 0; i < count; i++)
 		{
-			GameObject back = GameObject.Instantiate(center) as GameObject;
+			GameObject back = GameObject.Instantiate(center);
 			back.transform.parent = center.transform.parent;
 			backs[i] = back;
 		}
@@ -86,7 +86,7 @@ public class MovingBack : MonoBehaviour
 		backs[0] = center;
 		for (int i = 1; i < count; i++)
 		{
-			GameObject back = GameObject.Instantiate(center) as GameObject;
+			GameObject back = GameObject.Instantiate(center);
 			back.transform.parent = center.transform.parent;
 			backs[i] = back;
 		}
@@ -115,7 +115,7 @@ public class MovingBack : MonoBehaviour
 
 		for (int i = 0; i < count; i++)
 		{
-			GameObject back = GameObject.Instantiate(center) as GameObject;
+			GameObject back = GameObject.Instantiate(center);
 			back.transform.parent = center.transform.parent;
 			backs[i] = back;
 		}

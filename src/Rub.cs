@@ -49,13 +49,13 @@ public class Rub : Gameplay
                 break;
             case Status.InProcess:
                 SimplePanGesture gesture = sender as SimplePanGesture;
-                Vector2 current = (Vector2)gesture.WorldTransformCenter;
-                Vector2 prev = (Vector2)gesture.PreviousWorldTransformCenter;
+                Vector2 current = gesture.WorldTransformCenter;
+                Vector2 prev = gesture.PreviousWorldTransformCenter;
                 float rubDistanceCurrent = -1f;
 
                 BoxCollider2D collider = GetComponent<BoxCollider2D>();
                 if(collider.OverlapPoint(current) || collider.OverlapPoint(prev)
-                   || IntersectionTest(current, prev, (Vector2)transform.position, collider.size))
+                   || IntersectionTest(current, prev, transform.position, collider.size))
                 {   rubDistanceCurrent = Vector2.Distance(current, prev);
                     if(rubForse<=rubDistanceCurrent)
                         rubSumm += rubDistanceCurrent; }

@@ -49,9 +49,9 @@ public class Spine : Gameplay
             break;
             case Status.InProcess:
             SimplePanGesture gesture = sender as SimplePanGesture;
-            Vector2 current = (Vector2)gesture.WorldTransformCenter;
-            Vector2 prev = (Vector2)gesture.PreviousWorldTransformCenter;
-            Vector2 position = (Vector2)transform.position;
+            Vector2 current = gesture.WorldTransformCenter;
+            Vector2 prev = gesture.PreviousWorldTransformCenter;
+            Vector2 position = transform.position;
             float angle = SignedAngle(prev-position, current-position);
             angleSumm += angle;
             

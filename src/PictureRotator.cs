@@ -17,7 +17,7 @@ public class PictureRotator : Swipe
         gameObject.GetComponent<Animation>()["Picture Rotation"].enabled = true;
         gameObject.GetComponent<Animation>()["Picture Rotation"].weight = 1;
         // Speed 0 stops the clip from playing on its own; only the swipe moves it.
-        gameObject.GetComponent<Animation>()["Picture Rotation"].speed = 0; ;
+        gameObject.GetComponent<Animation>()["Picture Rotation"].speed = 0;
         gameObject.GetComponent<Animation>()["Picture Rotation"].time = time;
         return true;
     }

@@ -20,7 +20,7 @@ public class PuzzleRoad : Gameplay
     public GameObject coastLeft;
     public GameObject coastRight;
 
-    [HeaderAttribute("Sounds")]
+    [Header("Sounds")]
     public AudioClip        soundFail;
     public AudioClip        soundPartTap;
 

@@ -57,9 +57,9 @@ public class MovingBack : MonoBehaviour
 
 		backs[count] = left;
 
-		float getWidth = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
+		float width = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
 		// Tiles wrap when they pass half the strip width: count 4 with width 10 wraps at x 20.
-		xMax = 0.5f * count * getWidth;
+		xMax = 0.5f * count * width;
 
 		float x0 = 0;
 		float z = center.transform.localPosition.z;
@@ -67,7 +67,7 @@ public class MovingBack : MonoBehaviour
 		for (int i = 0; i < count; i++)
 		{
 			// Clones go to the right of the left piece at x0.
-			backs[i].transform.localPosition = new Vector3(x0 + (i + 1) * getWidth, 0, z);
+			backs[i].transform.localPosition = new Vector3(x0 + (i + 1) * width, 0, z);
 		}
 
 		backs[count].transform.localPosition = new Vector3(x0, 0, z);
@@ -91,15 +91,15 @@ public class MovingBack : MonoBehaviour
 			backs[i] = back;
 		}
 
-		float getWidth = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
-		xMax = 0.5f * count * getWidth;
+		float width = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
+		xMax = 0.5f * count * width;
 
 		// Centres the row: count 3, width 10 gives x -10, 0, 10.
-		float x0 = -0.5f * getWidth * (count - 1);
+		float x0 = -0.5f * width * (count - 1);
 		float z = center.transform.localPosition.z;
 		for (int i = 0; i < count; i++)
 		{
-			backs[i].transform.localPosition = new Vector3(x0 + i * getWidth, 0, z);
+			backs[i].transform.localPosition = new Vector3(x0 + i * width, 0, z);
 		}
 
 		isMove = true;
@@ -122,8 +122,8 @@ public class MovingBack : MonoBehaviour
 
 		backs[count] = right;
 
-		float getWidth = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
-		xMax = 0.5f * count * getWidth;
+		float width = center.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
+		xMax = 0.5f * count * width;
 
 		float x0 = 0;
 		float z = center.transform.localPosition.z;
@@ -131,7 +131,7 @@ public class MovingBack : MonoBehaviour
 		for (int i = 0; i < count; i++)
 		{
 			// Clones go to the left of the right piece.
-			backs[i].transform.localPosition = new Vector3(x0 - (i + 1) * getWidth, 0, z);
+			backs[i].transform.localPosition = new Vector3(x0 - (i + 1) * width, 0, z);
 		}
 
 		backs[count].transform.localPosition = new Vector3(x0, 0, z);

@@ -19,10 +19,10 @@ public class SceneScroll : MonoBehaviour
             BoxCollider2D cameraRegion = GameObject.Find("Main Camera").GetComponent<BoxCollider2D>();
             gameScene = GameObject.Find("Game Scene");
             Vector2 cameraSize = cameraRegion.size/2;
-            BoxCollider2D backgroundSize = GetComponent<BoxCollider2D>();    
+            BoxCollider2D backgroundRegion = GetComponent<BoxCollider2D>();    
             // Half the background size minus half the camera view is how far the scene may move
             // each way. A 20-wide background with a 10-wide camera gives ±5.
-            Vector3 currentMaxPoint = backgroundSize.size / 2 - cameraSize;
+            Vector3 currentMaxPoint = backgroundRegion.size / 2 - cameraSize;
             Vector3 cameraPos = cameraRegion.transform.position;
             Vector3 currentPos = transform.position;
             pointMax = cameraPos + currentMaxPoint - currentPos;

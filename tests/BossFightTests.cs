@@ -113,7 +113,7 @@ public abstract class BossFightScene : EngineTest
 	protected static bool Usable(GameObject button) { return button.GetComponent<Button>().interactable; }
 }
 
-/// <summary>Jobs 11–13: boss fights 1, 2, 3 with their HUD, their rules and both endings.</summary>
+/// <summary>Boss fights 1, 2, 3 with their HUD, their rules and both endings.</summary>
 public class BossFightTests : BossFightScene
 {
 	[Fact]
@@ -297,7 +297,7 @@ public class BossFightTests : BossFightScene
 	}
 }
 
-/// <summary>Job 17 (fork): the way a fight or a cutscene chose is played after it.</summary>
+/// <summary>The fork plays the way a fight or a cutscene chose after it.</summary>
 public class ForkTests : BossFightScene
 {
 	[Fact]

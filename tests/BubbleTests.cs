@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using It = CutsceneDesc.StageIteration;
 
-/// <summary>Job 5: the speech bubble shows a line at its speaker and a tap moves the cutscene on.</summary>
+/// <summary>The speech bubble shows a line at its speaker and a tap moves the cutscene on.</summary>
 public class BubbleTests : CutsceneLevel
 {
 	[Fact]

@@ -3,7 +3,7 @@ using TouchScript.Gestures.Simple;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 4: characters act on the messages of cutscene stages.</summary>
+/// <summary>Characters act on the messages of cutscene stages.</summary>
 public class CharacterTests : CutsceneLevel
 {
 	[Fact]

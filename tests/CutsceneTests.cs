@@ -73,7 +73,7 @@ public abstract class CutsceneLevel : EngineTest
 	}
 }
 
-/// <summary>Job 3: a cutscene plays its stages through the global player.</summary>
+/// <summary>A cutscene plays its stages through the global player.</summary>
 public class CutsceneTests : CutsceneLevel
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using Side = Dialog.CharacterPosition;
 
-/// <summary>Job 10: branching dialogue through the new interface and the old panel.</summary>
+/// <summary>Branching dialogue through the new interface and the old panel.</summary>
 public class DialogTests : EngineTest
 {
 	class Scene : MonoBehaviour { public int ended; void OnDialogEnded() { ended++; } }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: progress and settings are kept in PlayerPrefs.</summary>
+/// <summary>Progress and settings are kept in PlayerPrefs.</summary>
 public class GameTests : EngineTest
 {
 	[Fact]

@@ -5,7 +5,7 @@ using TouchScript.Gestures.Simple;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14–17: tap, swipe, rub and spin gameplays, the hint arrow and the acts that hold acts.</summary>
+/// <summary>Tap, swipe, rub and spin gameplays, the hint arrow and the acts that hold acts.</summary>
 public class GameplayTests : EngineTest
 {
 	public GameplayTests()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 2: texts in the player's language.</summary>
+/// <summary>Texts in the player's language.</summary>
 public class LocalizationTests : EngineTest
 {
 	[Fact]

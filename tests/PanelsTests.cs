@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using It = CutsceneDesc.StageIteration;
 
-/// <summary>Jobs 6-9: monologue, music and sounds, goal panel, pause and help.</summary>
+/// <summary>Monologue, music and sounds, goal panel, pause and help.</summary>
 public class PanelsTests : EngineTest
 {
 	AudioClip pop = new AudioClip("pop", 0.5f);

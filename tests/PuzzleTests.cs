@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 18–20: the jigsaw, the chest and the road, played as acts with taps and drags.</summary>
+/// <summary>The jigsaw, the chest and the road, played as acts with taps and drags.</summary>
 public class PuzzleTests : EngineTest
 {
 	class Receiver : MonoBehaviour { public int count; void Done() { count++; } }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using A = AchievementsManager.Achievement;
 
-/// <summary>Jobs 21-27: scene loading, platforms, camera, intro, moving scenery, Encipherer, small UI parts.</summary>
+/// <summary>Scene loading, platforms, camera, intro, moving scenery, Encipherer, small UI parts.</summary>
 static class S
 {
 	public static T Add<T>(string name, Transform parent = null) where T : Component
